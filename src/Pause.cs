@@ -17,7 +17,9 @@ public class Pause : MonoBehaviour
     // Exit button
     public void Exit()
     {
-        // Returns to scene 0 without restoring timeScale.
+        // Restores timeScale: with no enemy left to reset it in OnDestroy, a game started from the
+        // menu would stay frozen.
+        Time.timeScale = 1;
         SceneManager.LoadSceneAsync(0);
     }
 }

@@ -45,6 +45,7 @@ namespace UnityEngine
         public bool CompareTag(string tag) => this.tag == tag;
         public void SetActive(bool value) => Engine.SetActive(this, value);
         public T GetComponent<T>() => parts.OfType<T>().FirstOrDefault();
+        public T[] GetComponents<T>() => parts.OfType<T>().ToArray();
 
         public T AddComponent<T>() where T : Component, new()
         {
