@@ -111,7 +111,7 @@ public static class Program
             }
             else if (bar is not null)
             {
-                s.Append($"\n{g.name}: [{new string('#', (int)(bar.size * 10)).PadRight(10, '-')}] {bar.size:0.00}");
+                s.Append($"\n{g.name}: [{new string('#', (int)Math.Round(bar.size * 10)).PadRight(10, '-')}] {bar.size:0.00}");
             }
             else if (dropdown is not null)
             {
