@@ -58,7 +58,7 @@ public static class Program
                     return usage;
             }
         }
-        catch (Exception e) when (e is not System.Reflection.TargetInvocationException)
+        catch (Exception e)
         {
             Engine.held.Clear();
             return $"cannot do '{line}': {e.Message}\n{usage}";

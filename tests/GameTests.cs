@@ -40,12 +40,12 @@ public class GameTests
         for (int i = 0; !done(); i++)
         {
             Assert.True(i < 1000, "timed out");
-            var item = Engine.Objects.Where(g => g.CompareTag("Item")).OrderBy(g => Distance(g.transform.position, PlayerAt)).FirstOrDefault();
+            var item = steer ? Engine.Objects.Where(g => g.CompareTag("Item")).OrderBy(g => Distance(g.transform.position, PlayerAt)).FirstOrDefault() : null;
             if (type && Answer() is string answer)
             {
                 Do(answer);
             }
-            else if (steer && item is not null)
+            else if (item is not null)
             {
                 var d = item.transform.position - PlayerAt;
                 Do($"hold {(d.x > 0 ? "D" : "A")}+{(d.y > 0 ? "W" : "S")} 0.05");
