@@ -104,7 +104,8 @@ public class GameTests
         Assert.Equal(before + 1, Score.score);
         Play(() => Score.scroll.size > 0, type: false, steer: true);
         Assert.True(Score.score >= before + 11);
-        Assert.Equal(0.2f, Score.scroll.size);
+        // Two items can reach the collector in one step.
+        Assert.Equal(0.2f * ((Score.score - before) / 10), Score.scroll.size, 3);
     }
 
     [Fact]
@@ -205,7 +206,7 @@ public class GameTests
         Score.leveluptime = 3;
         Do("wait 0.05");
         Assert.True(Shows("PowerNext: power next"));
-        for (int i = 0; !Power.haveAura; i++)
+        for (int i = 0; Power.speed[0] == 0; i++)
         {
             Assert.True(i < 30);
             Score.leveluptime = 3;
@@ -216,7 +217,8 @@ public class GameTests
             int aura = System.Array.IndexOf(choices, "Aura attack");
             Do("type " + (aura < 0 ? 1 : aura + 1));
         }
-        Play(() => Shows("Aura at"));
+        // The enemy walks in only while time runs and the player is not invisible.
+        Play(() => Shows("Aura at") && Time.timeScale == 1 && Find("Player").CompareTag("Player"));
         long before = Score.score;
         var enemy = Enemy(0, 2.5f);
         Do("wait 0.1");
