@@ -223,10 +223,10 @@ public class Battle : MonoBehaviour
         }
 
         // This run with enemy that start a battle
-        if (battle == true)
+        else if (battle == true)
         {
-            // Do the same but without require
-            if (collision.gameObject.CompareTag("Aurakill") || collision.gameObject.CompareTag("Spike"))
+            // Do the same where the requirement above is not met
+            if ((collision.gameObject.CompareTag("Aurakill") || collision.gameObject.CompareTag("Spike")) && hitplayer == false)
             {
 
                 Time.timeScale = 0;
@@ -239,6 +239,7 @@ public class Battle : MonoBehaviour
                 duration = word.GetComponent<Duration>();
                 word.SetActive(true);
 
+                hitplayer = true;
                 if (immu == true)
                 {
                     int randNum;

@@ -67,7 +67,8 @@ public class Duration : MonoBehaviour
 
         // Check if collasp then player die
         // But can be revive
-        if (multi <= 0)
+        // suicide is set once: the enemy removes itself and this prompt on its next Update.
+        if (multi <= 0 && suicide == false)
         {
             if (score.extralife > 0)
             {
@@ -83,7 +84,7 @@ public class Duration : MonoBehaviour
                 player.tag = "Untagged";
             }
         }
-        else
+        else if (multi > 0)
         {
             // Re-asserted every frame so nothing else resumes time while the prompt is shown.
             Time.timeScale = 0;

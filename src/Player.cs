@@ -98,6 +98,10 @@ public class Player : MonoBehaviour
                 Time.timeScale = 0.5f;
                 slowCooldown = true;
             }
+            else
+            {
+                Time.timeScale = 1;
+            }
             if (time[1] > 6f)
             {
                 Time.timeScale = 1;

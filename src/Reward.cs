@@ -29,9 +29,9 @@ public class Reward : MonoBehaviour
     }
     public void Click()
     {
-        // Score increments leveluptime before opening this panel, so a remainder of 4 means every
-        // fifth level-up (5th, 10th, ...) offers a power from rand2; all others offer an upgrade
-        // from rand.
+        // Score increments leveluptime before opening this panel, so a remainder of 4 means the
+        // 4th, 9th, ... level-up offers a power from rand2, as Levelup draws and labels it; all
+        // others offer an upgrade from rand.
         if (levelup.score.leveluptime % 5 == 4)
         {
             // Every branch sets timeScale back to 1 and hides the panel, undoing the pause Score

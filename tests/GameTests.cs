@@ -242,6 +242,10 @@ public class GameTests
         Do("hold Backspace 0.1");
         Assert.Equal(0.5f, Time.timeScale);
         Assert.False(Shows("SlowTimeReady"));
+        // The half speed ends before the cooldown does.
+        Do("wait 5");
+        Assert.Equal(1, Time.timeScale);
+        Assert.False(Shows("SlowTimeReady"));
     }
 
     [Fact]
@@ -353,7 +357,8 @@ public class GameTests
             Do("wait 0.05");
         }
         Assert.True(Shows("Shields: 2"));
-        var enemy = Enemy(0);
+        // A battle enemy, whose battle branch must not spend a second charge.
+        var enemy = Enemy(5);
         Do("wait 0.3");
         Assert.True(enemy == null);
         Assert.Equal(1, Power.numShield);
