@@ -35,13 +35,13 @@ public class Battle : MonoBehaviour
 
     public GameObject dieWord;
     public TMP_Text dieText;
-    GameObject dyWord;
+    GameObject dieWordShown;
     /// <summary>
     /// '}' is the idle value for both keys; Random.Range(97, 123) only yields 'a' to 'z', so '}'
     /// never matches a prompt.
     /// </summary>
-    char apa = '}';
-    char ada = '}';
+    char key = '}';
+    char dieKey = '}';
     public GameObject death;
     public GameObject showtext;
 
@@ -49,7 +49,7 @@ public class Battle : MonoBehaviour
     void Update()
     {
         // Check if player input key
-        if (Input.inputString.Contains(apa.ToString().ToLower()) || Input.inputString.Contains(apa.ToString().ToUpper()))
+        if (Input.inputString.Contains(key.ToString().ToLower()) || Input.inputString.Contains(key.ToString().ToUpper()))
         {
             // Add score and check if current score > 1000 score
             score.score += 10 + score.extraScore;
@@ -65,7 +65,7 @@ public class Battle : MonoBehaviour
             // If word is disappear, set fail key tobe '}'
             if (duration.multi <= 0)
             {
-                apa = '}';
+                key = '}';
             }
         }
 
@@ -80,8 +80,9 @@ public class Battle : MonoBehaviour
             Destroy(gameObject);
         }
 
-        // Only immu enemies set ada to a letter; pressing it spends an extra life or ends the run.
-        if (Input.inputString.Contains(ada.ToString().ToLower()) || Input.inputString.Contains(ada.ToString().ToUpper()))
+        // Only immu enemies set dieKey to a letter; pressing it spends an extra life or ends the
+        // run.
+        if (Input.inputString.Contains(dieKey.ToString().ToLower()) || Input.inputString.Contains(dieKey.ToString().ToUpper()))
         {
             source[2].Play();
 
@@ -96,11 +97,11 @@ public class Battle : MonoBehaviour
             {
                 death.SetActive(true);
                 showtext.SetActive(false);
-                apa = '}';
-                ada = '}';
-                // Throws if dyWord was never created; only reachable when ada was set, which also
-                // creates dyWord.
-                Destroy(dyWord.gameObject);
+                key = '}';
+                dieKey = '}';
+                // Throws if dieWordShown was never created; only reachable when dieKey was set, which
+                // also creates dieWordShown.
+                Destroy(dieWordShown.gameObject);
             }
         }
     }
@@ -117,8 +118,8 @@ public class Battle : MonoBehaviour
             Time.timeScale = 0;
             // Upper bound is exclusive, giving 'a' through 'z'.
             int rand = Random.Range(97, 123);
-            apa = (char)rand;
-            text.text = apa.ToString().ToUpper();
+            key = (char)rand;
+            text.text = key.ToString().ToUpper();
 
             word = Instantiate(show, transform.position, Quaternion.identity);
             duration = word.GetComponent<Duration>();
@@ -133,11 +134,11 @@ public class Battle : MonoBehaviour
                 {
                     randNum = Random.Range(97, 123);
                 } while (rand == randNum || randNum == 97 || randNum == 100 || randNum == 115 || randNum == 119);
-                ada = (char)randNum;
-                dieText.text = ada.ToString().ToUpper();
+                dieKey = (char)randNum;
+                dieText.text = dieKey.ToString().ToUpper();
 
-                dyWord = Instantiate(dieWord, transform.position, Quaternion.identity);
-                dyWord.SetActive(true);
+                dieWordShown = Instantiate(dieWord, transform.position, Quaternion.identity);
+                dieWordShown.SetActive(true);
             }
             source[0].Play();
         }
@@ -154,8 +155,8 @@ public class Battle : MonoBehaviour
         {
             Time.timeScale = 0;
             int rand = Random.Range(97, 123);
-            apa = (char)rand;
-            text.text = apa.ToString().ToUpper();
+            key = (char)rand;
+            text.text = key.ToString().ToUpper();
 
             word = Instantiate(show, transform.position, Quaternion.identity);
             duration = word.GetComponent<Duration>();
@@ -169,11 +170,11 @@ public class Battle : MonoBehaviour
                 {
                     randNum = Random.Range(97, 123);
                 } while (rand == randNum || randNum == 97 || randNum == 100 || randNum == 115 || randNum == 119);
-                ada = (char)randNum;
-                dieText.text = ada.ToString().ToUpper();
+                dieKey = (char)randNum;
+                dieText.text = dieKey.ToString().ToUpper();
 
-                dyWord = Instantiate(dieWord, transform.position, Quaternion.identity);
-                dyWord.SetActive(true);
+                dieWordShown = Instantiate(dieWord, transform.position, Quaternion.identity);
+                dieWordShown.SetActive(true);
             }
         }
     }
@@ -231,9 +232,9 @@ public class Battle : MonoBehaviour
 
                 Time.timeScale = 0;
                 int rand = Random.Range(97, 123);
-                apa = (char)rand;
+                key = (char)rand;
                 // Unlike the collision paths, the prompt letter is shown lowercase.
-                text.text = apa.ToString();
+                text.text = key.ToString();
 
                 word = Instantiate(show, transform.position, Quaternion.identity);
                 duration = word.GetComponent<Duration>();
@@ -247,11 +248,11 @@ public class Battle : MonoBehaviour
                     {
                         randNum = Random.Range(97, 123);
                     } while (rand == randNum || randNum == 97 || randNum == 100 || randNum == 115 || randNum == 119);
-                    ada = (char)randNum;
-                    dieText.text = ada.ToString().ToUpper();
+                    dieKey = (char)randNum;
+                    dieText.text = dieKey.ToString().ToUpper();
 
-                    dyWord = Instantiate(dieWord, transform.position, Quaternion.identity);
-                    dyWord.SetActive(true);
+                    dieWordShown = Instantiate(dieWord, transform.position, Quaternion.identity);
+                    dieWordShown.SetActive(true);
                 }
                 source[0].Play();
             }
@@ -299,15 +300,15 @@ public class Battle : MonoBehaviour
         // Resumes time whenever any enemy is destroyed, including ones killed by aura or spikes.
         Time.timeScale = 1;
 
-        apa = '}';
+        key = '}';
         if (word != null)
         {
             Destroy(word);
         }
-        ada = '}';
-        if (dyWord != null)
+        dieKey = '}';
+        if (dieWordShown != null)
         {
-            Destroy(dyWord);
+            Destroy(dieWordShown);
         }
 
         // Speed up skill check and add exp
