@@ -86,8 +86,8 @@ public class Levelup : MonoBehaviour
     public TMP_Text button3;
 
     // Key list in level up
-    int[] inNum = new int[3];
-    int[] inNum2 = new int[3];
+    int[] rewardIndex = new int[3];
+    int[] powerIndex = new int[3];
     public int[] rand = new int[3];
     public int[] rand2 = new int[3];
     public Score score;
@@ -145,42 +145,40 @@ public class Levelup : MonoBehaviour
         {
             all.AddRange(invisible);
         }
-        var first = all.ToArray();
-        var second = pow.ToArray();
 
         // Every fifth level, when leveluptime % 5 is 4, offers new powers instead of upgrades.
         if (score.leveluptime % 5 == 4)
         {
             // Update UI when leveling (Reward power)
-            inNum2[0] = Random.Range(0, second.Length);
-            rand2[0] = pow[inNum2[0]];
+            powerIndex[0] = Random.Range(0, pow.Count);
+            rand2[0] = pow[powerIndex[0]];
             // Picks three distinct indexes; each pool needs at least three entries or this loops
             // forever.
             do
             {
-                inNum2[1] = Random.Range(0, second.Length);
-            } while (inNum2[0] == inNum2[1]);
-            rand2[1] = pow[inNum2[1]];
+                powerIndex[1] = Random.Range(0, pow.Count);
+            } while (powerIndex[0] == powerIndex[1]);
+            rand2[1] = pow[powerIndex[1]];
             do
             {
-                inNum2[2] = Random.Range(0, second.Length);
-            } while (inNum2[0] == inNum2[2] || inNum2[1] == inNum2[2]);
-            rand2[2] = pow[inNum2[2]];
+                powerIndex[2] = Random.Range(0, pow.Count);
+            } while (powerIndex[0] == powerIndex[2] || powerIndex[1] == powerIndex[2]);
+            rand2[2] = pow[powerIndex[2]];
         } else
         {
             // Update UI when leveling (Reward other than power)
-            inNum[0] = Random.Range(0, first.Length);
-            rand[0] = all[inNum[0]];
+            rewardIndex[0] = Random.Range(0, all.Count);
+            rand[0] = all[rewardIndex[0]];
             do
             {
-                inNum[1] = Random.Range(0, first.Length);
-            } while (inNum[0] == inNum[1]);
-            rand[1] = all[inNum[1]];
+                rewardIndex[1] = Random.Range(0, all.Count);
+            } while (rewardIndex[0] == rewardIndex[1]);
+            rand[1] = all[rewardIndex[1]];
             do
             {
-                inNum[2] = Random.Range(0, first.Length);
-            } while (inNum[0] == inNum[2] || inNum[1] == inNum[2]);
-            rand[2] = all[inNum[2]];
+                rewardIndex[2] = Random.Range(0, all.Count);
+            } while (rewardIndex[0] == rewardIndex[2] || rewardIndex[1] == rewardIndex[2]);
+            rand[2] = all[rewardIndex[2]];
         }
     }
 

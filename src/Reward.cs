@@ -94,12 +94,12 @@ public class Reward : MonoBehaviour
                 case 7:
                     // luckyDraw must not be empty here, or the index throws; id 7 is dropped from
                     // pow below as soon as the last entry is drawn.
-                    int ran = Random.Range(0, levelup.luckyDraw.ToArray().Length);
+                    int ran = Random.Range(0, levelup.luckyDraw.Count);
                     // The drawn id moves into start, where it becomes an ordinary upgrade (71 to
                     // 73 below).
                     levelup.start.Add(levelup.luckyDraw[ran]);
                     levelup.luckyDraw.Remove(levelup.luckyDraw[ran]);
-                    if(levelup.luckyDraw.ToArray().Length == 0)
+                    if(levelup.luckyDraw.Count == 0)
                     {
                         levelup.pow.Remove(7);
                     }
