@@ -165,8 +165,7 @@ public class Power : MonoBehaviour
             {
                 spikes++;
                 // Drop at player position
-                Vector3 teleportBehind = new Vector3(gameObject.transform.position.x, gameObject.transform.position.y, gameObject.transform.position.z);
-                Instantiate(spike, teleportBehind, Quaternion.identity);
+                Instantiate(spike, gameObject.transform.position, Quaternion.identity);
             }
             else
             {
