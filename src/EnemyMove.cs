@@ -13,7 +13,7 @@ public class EnemyMove : MonoBehaviour
     float time;
     public int type = 1;
     public Score score;
-    long firstScore;
+    long countedScore;
 
     // Start is called before the first frame update
     void Start()
@@ -23,11 +23,12 @@ public class EnemyMove : MonoBehaviour
 
     private void FixedUpdate()
     {
-        // Speeds up by 0.1 for every 1000 points gained since this enemy first ran this check.
-        if (score.score - firstScore > 1000)
+        // Speeds up by 0.1 each time the score passes another 1000, one step a physics step until it
+        // has caught up.
+        if (score.score - countedScore > 1000)
         {
             speed += 0.1f;
-            firstScore += 1000;
+            countedScore += 1000;
         }
 
         // type 1 move direct to player

@@ -6,7 +6,7 @@ public class Score : MonoBehaviour
 {
     public long score;
     public TMP_Text[] scoretext;
-    private double firsttime;
+    private double lastTime;
     public Scrollbar scroll;
     public GameObject level;
     public int leveluptime;
@@ -31,13 +31,13 @@ public class Score : MonoBehaviour
     {
 
         scroll.value = 0;
-        if (Time.time - firsttime >= 1)
+        if (Time.time - lastTime >= 1)
         {
             // Time.time stops advancing while timeScale is 0, so no points accrue during the
             // upgrade pause. For example, at 5000 with extraScore 2, each second adds 1 + 5 + 2 =
             // 8.
             score+= 1+score/1000 + extraScore;
-            firsttime = Time.time;
+            lastTime = Time.time;
         }
         scoretext[0].text = score.ToString();
         scoretext[1].text = score.ToString();
