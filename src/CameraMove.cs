@@ -3,7 +3,7 @@ using UnityEngine;
 // Script for camera
 public class CameraMove : MonoBehaviour
 {
-    private Transform gameob;
+    private Transform cameraTransform;
     public Transform player;
     public AudioSource source;
     public AudioClip clip;
@@ -11,7 +11,7 @@ public class CameraMove : MonoBehaviour
     void Start()
     {
         // Cached transform of the camera itself.
-        gameob = GetComponent<Transform>();
+        cameraTransform = GetComponent<Transform>();
 
         if (source != null && clip != null)
         {
@@ -25,7 +25,7 @@ public class CameraMove : MonoBehaviour
     void Update()
     {
         // Attach camera to player
-        Vector3 v = new Vector3(player.position.x, player.position.y, gameob.position.z);
-        gameob.position = v;
+        Vector3 v = new Vector3(player.position.x, player.position.y, cameraTransform.position.z);
+        cameraTransform.position = v;
     }
 }
