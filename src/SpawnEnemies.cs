@@ -4,7 +4,7 @@ public class SpawnEnemies : MonoBehaviour
 {
     private Camera cam;
     private float time;
-    private float lenght = 0.1f;
+    private float rate = 0.1f;
     public Transform player;
     public GameObject[] enemy;
     private int num = 1;
@@ -37,7 +37,7 @@ public class SpawnEnemies : MonoBehaviour
         if (time > 2)
         {
             
-            // lenght is set inside this loop, so the spawn interval follows the score reached at
+            // rate is set inside this loop, so the spawn interval follows the score reached at
             // the last wave.
             for (int i = 0; i < num; i++)
             {
@@ -53,51 +53,51 @@ public class SpawnEnemies : MonoBehaviour
                 if(score.score < 2000)
                 {
                     count = 1;
-                    lenght = 0.1f;
+                    rate = 0.1f;
 
                 } else if (score.score < 3000)
                 {
                     count = 2;
-                    lenght = 0.1f;
+                    rate = 0.1f;
                 }
                 else if (score.score < 4000)
                 {
                     count = 3;
-                    lenght = 0.12f;
+                    rate = 0.12f;
                 }
                 else if (score.score < 6000)
                 {
                     count = 4;
-                    lenght = 0.13f;
+                    rate = 0.13f;
                 }
                 else if (score.score < 8000)
                 {
                     count = 5;
-                    lenght = 0.15f;
+                    rate = 0.15f;
                 }
                 else if (score.score < 10000)
                 {
                     count = 6;
-                    lenght = 0.17f;
+                    rate = 0.17f;
                 }
                 else if (score.score < 30000)
                 {
                     count = 7;
-                    lenght = 0.20f;
+                    rate = 0.20f;
                 }
                 else if (score.score < 40000)
                 {
                     count = 8;
-                    lenght = 0.23f;
+                    rate = 0.23f;
                 }
                 else if (score.score < 50000)
                 {
                     count = 9;
-                    lenght = 0.25f;
+                    rate = 0.25f;
                 } else
                 {
                     count = 10;
-                    lenght = 0.29f;
+                    rate = 0.29f;
                 }
                 // Random.Range with ints excludes count, so enemy needs at least 10 entries once
                 // the score reaches 50000.
@@ -107,8 +107,8 @@ public class SpawnEnemies : MonoBehaviour
             time = 0;
         }
 
-        // Waves fire when time passes 2. With lenght 0.1 that is every 4 s; with 0.29 it is about
+        // Waves fire when time passes 2. With rate 0.1 that is every 4 s; with 0.29 it is about
         // every 1.4 s.
-        time += Time.deltaTime * lenght * 5;
+        time += Time.deltaTime * rate * 5;
     }
 }

@@ -4,7 +4,7 @@ public class SpawnItem : MonoBehaviour
 {
     private Camera cam;
     private float time;
-    private float lenght = 4;
+    private float rate = 4;
     public GameObject item;
     public Transform player;
     void Start()
@@ -28,7 +28,7 @@ public class SpawnItem : MonoBehaviour
             time = 0;
         }
 
-        // With lenght 4 and a threshold of 1, an item spawns about every 0.25 s of game time.
-        time += Time.deltaTime * lenght;
+        // With rate 4 and a threshold of 1, an item spawns about every 0.25 s of game time.
+        time += Time.deltaTime * rate;
     }
 }
